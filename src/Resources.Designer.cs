@@ -103,6 +103,12 @@ namespace ValleTia.OnlineManagement {
             }
         }
         
+        internal static string CANCEL_OPERATION_OBJECT_EXISTS {
+            get {
+                return ResourceManager.GetString("CANCEL_OPERATION_OBJECT_EXISTS", resourceCulture);
+            }
+        }
+        
         internal static string CaptionGrantViewer {
             get {
                 return ResourceManager.GetString("CaptionGrantViewer", resourceCulture);

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Environment;
+using ValleTia.OnlineManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace OnlineManagement.Tests
+{
+    /// <summary>
+    /// The one started host of the test process: the stand-in window runs its message loop on
+    /// its own thread, and tests run their steps there.
+    /// </summary>
+    internal static class TestHost
+    {
+        private static HostWindow s_window;
+        private static readonly List<string> s_log = new List<string>();
+
+        static TestHost()
+        {
+            var ready = new ManualResetEvent(false);
+            // The thread uses locals only: this class's statics wait for this constructor.
+            HostWindow window = null;
+            var thread = new Thread(() =>
+            {
+                window = new HostWindow();
+                OnlineManager.Initialize();
+                Logger.MessageAdded += Collect;
+                window.Shown += (s, e) => ready.Set();
+                Application.Run(window);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+            s_window = window;
+        }
+
+        private static void Collect(LogMessage message)
+        {
+            lock (s_log) s_log.Add(message.ToString());
+        }
+
+        public static void Ui(Action action) => s_window.Invoke(action);
+
+        public static T Ui<T>(Func<T> func) => (T)s_window.Invoke(func);
+
+        /// <summary>Waits, with the window's loop running, until the condition holds on its thread.</summary>
+        public static void WaitUntil(Func<bool> condition, int timeoutMs = 15000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
+            while (!Ui(condition))
+            {
+                Assert.True(DateTime.Now < end, "Timed out waiting.");
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Log messages from now on.</summary>
+        public static Func<List<string>> LogFromNow()
+        {
+            int start;
+            lock (s_log) start = s_log.Count;
+            return () => { lock (s_log) return s_log.GetRange(start, s_log.Count - start); };
+        }
+    }
+}
