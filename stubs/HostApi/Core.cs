@@ -46,6 +46,9 @@ namespace ABB.Robotics.RobotStudio
             SetDefaultValue("RobotStudio", "Directories.UnpackPacksToCustomLocation", false);
             SetDefaultValue("RobotStudio", "LastUsedFiles.StationList", "");
             SetDefaultValue("SystemBuilder", "MediaPool", Path.Combine(docs, "MediaPool"));
+            // The host makes its user folders at its first start.
+            Directory.CreateDirectory(Path.Combine(docs, "Projects"));
+            Directory.CreateDirectory(Path.Combine(docs, "MediaPool"));
         }
 
         private static string Key(string section, string key) => section + "/" + key;
