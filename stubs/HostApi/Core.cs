@@ -133,7 +133,15 @@ namespace ABB.Robotics.RobotStudio.Media
 {
     public static class Images
     {
-        /// <summary>Blank placeholder for the host's "working" animation.</summary>
-        public static Bitmap WorkingGray { get; } = new Bitmap(16, 16);
+        /// <summary>Blank gray placeholder for the host's "working" animation.</summary>
+        public static Bitmap WorkingGray { get; } = Blank(Color.Gray);
+
+        private static Bitmap Blank(Color color)
+        {
+            var bitmap = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(bitmap))
+                g.Clear(color);
+            return bitmap;
+        }
     }
 }

@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Controllers;
 using ABB.Robotics.RobotStudio.Environment;
+using RobotStudio.API.Internal;
+using RobotStudio.Services.RobApi;
 using ValleTia.OnlineManagement;
 using Xunit;
 
@@ -58,6 +62,33 @@ namespace OnlineManagement.Tests
                 Assert.True(DateTime.Now < end, "Timed out waiting.");
                 Thread.Sleep(20);
             }
+        }
+
+        public const string Cell1 = "0f3c9b7a-2e4d-4f61-8b1a-5c6d7e8f9a02";
+        public const string Cell2Remote = "c7d2e4f6-8a1b-4c3d-9e5f-6a7b8c9d0e03";
+
+        public static void Execute(string commandId) => Ui(() => CommandBarButton.FromID(commandId).Execute());
+
+        /// <summary>Answers the next dialog of the stand-in host.</summary>
+        public static void AnswerNextDialog(Func<object, DialogResult> answer) => ValleTia.GUISupport.DialogHook.NextAnswer = answer;
+
+        public static ControllerObjectReference Add(string systemId)
+        {
+            Ui(() => { ControllerManager.ControllerReferences.Add(systemId); });
+            WaitUntil(() => ControllerManager.ControllerReferences[systemId] != null);
+            return Ui(() => ControllerManager.ControllerReferences[systemId]);
+        }
+
+        /// <summary>Removes the online controllers and forgets the controller list file.</summary>
+        public static void Reset()
+        {
+            Ui(() =>
+            {
+                foreach (ControllerObjectReference c in ControllerManagerInternal.OnlineControllerReferences.ToList())
+                    ControllerManager.ControllerReferences.Remove(c).PumpingWait();
+                ControllerManagerInternal.ControllerListFileName = null;
+                Selection.SelectedObjects.Clear();
+            });
         }
 
         /// <summary>Log messages from now on.</summary>
