@@ -224,9 +224,10 @@ namespace ValleTia.GUISupport.Clipboard
                 return false;
             var data = copied.Select(o => new PasteObjectData(o)).ToList();
             var info = new PasteInfo { Copy = true };
-            if (execute)
-                action.Paste(data, Selected[0], info);
-            return action.CanPaste(data, Selected[0], info);
+            if (!execute)
+                return action.CanPaste(data, Selected[0], info);
+            action.Paste(data, Selected[0], info);
+            return true;
         }
 
         private static bool Delete(bool execute)
