@@ -193,6 +193,7 @@ namespace ValleTia.OnlineManagement
       CommandBarButton.FromID("OnlineExportControllers").UpdateCommandUI += new UpdateCommandUIEventHandler(OnlineManager.OnlineExportControllers_UpdateCommandUI);
       CommandBarButton.FromID("OnlineExportControllers").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.OnlineExportControllers_ExecuteCommand);
       CommandBarButton.FromID("ToolsInstallationManager").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.ToolsInstallationManager_ExecuteCommand);
+      new UASReset().Register("UASReset");
       if (AppConfiguration.FeatureLevel != FeatureLevel.Minimal)
       {
         OnlineManager.InitializeOnlineMonitor();

@@ -22,8 +22,13 @@ namespace ValleTia.OnlineManagement
     /// </summary>
     public class UASReset : CommandHandlerBaseAsync
     {
-        private const string hostRange = "192.168.126.";
-        private const string hostIP = "192.168.126.1";
+        /// <summary>
+        /// The controller's address, optionally with ":port"; the environment variable
+        /// UAS_RESET_HOST replaces the service port's fixed address.
+        /// </summary>
+        private static string hostAddress => Environment.GetEnvironmentVariable("UAS_RESET_HOST") ?? "192.168.126.1";
+        private static string hostIP => hostAddress.Split(':')[0];
+        private static string hostRange => hostIP.Substring(0, hostIP.LastIndexOf('.') + 1);
         private int _tick;
         /// <summary>
         /// Enabled if a local IP address in the UAS range is found.
@@ -47,7 +52,7 @@ namespace ValleTia.OnlineManagement
             _tick = tick;
 
 
-            // exclude IP address 192.168.126.1 
+            // exclude the controller's own address
             try
             {
                 string[] ips = NetworkInterface.GetAllNetworkInterfaces()
@@ -83,7 +88,7 @@ namespace ValleTia.OnlineManagement
                     var c = new StringContent("", Encoding.UTF8, "application/x-www-form-urlencoded");
 
                     // Empty form-encoded body; the action is carried by the query string.
-                    response = await client.PostAsync(new Uri($"http://{hostIP}/users?action=reset"), c);
+                    response = await client.PostAsync(new Uri($"http://{hostAddress}/users?action=reset"), c);
                 }
             }
             catch (Exception ex)
