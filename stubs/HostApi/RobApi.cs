@@ -255,9 +255,12 @@ namespace RobotStudio.Services.RobApi
 
         public static string GetMediaPoolPath() => (string)ABB.Robotics.RobotStudio.Options.GetDefaultValue("SystemBuilder", "MediaPool");
 
+        /// <summary>The last tool started, for tests.</summary>
+        internal static Process Started { get; private set; }
+
         public static void RunSystemBuilder(string arguments)
         {
-            Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "SystemBuilder.exe"), arguments);
+            Started = Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "SystemBuilder.exe"), arguments);
         }
     }
 }
