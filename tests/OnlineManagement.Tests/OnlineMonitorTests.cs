@@ -19,19 +19,22 @@ namespace OnlineManagement.Tests
         public OnlineMonitorTests()
         {
             TestHost.Reset();
+            RestoreDefaults();
             _cell1 = TestHost.Add(TestHost.Cell1);
             TestHost.Ui(() => Options.SetValue("RobotStudioOnline", "OnlineMonitor.UpdateRate", 0.2));
         }
 
         public void Dispose()
         {
-            TestHost.Ui(() =>
-            {
-                foreach (string key in new[] { "UpdateRate", "WarningLimitPrismatic", "ErrorLimitPrismatic" })
-                    Options.SetValue("RobotStudioOnline", "OnlineMonitor." + key, Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor." + key));
-            });
+            RestoreDefaults();
             TestHost.Reset();
         }
+
+        internal static void RestoreDefaults() => TestHost.Ui(() =>
+        {
+            foreach (string key in new[] { "UpdateRate", "WarningLimitPrismatic", "ErrorLimitPrismatic", "WarningLimitRevolute", "ErrorLimitRevoltue" })
+                Options.SetValue("RobotStudioOnline", "OnlineMonitor." + key, Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor." + key));
+        });
 
         private static List<string> Monitor(ControllerObjectReference controller, Func<List<string>> log, int count)
         {

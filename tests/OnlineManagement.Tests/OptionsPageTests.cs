@@ -152,9 +152,8 @@ namespace OnlineManagement.Tests
                 page = Page<PageOnlineMonitor>(new OptionsDialog());
                 Assert.Equal(0.05, Field<NumericTextBox>(page, "numericUpDownUpdateRate").Value);
                 Assert.Equal(0.2, Field<NumericTextBox>(page, "numericUpDownLinearError").Value);
-                page.SetDefault();
-                page.Apply();
             });
+            OnlineMonitorTests.RestoreDefaults();
         }
 
         [Fact]

@@ -1,0 +1,38 @@
+using ABB.Robotics.RobotStudio.Environment;
+using RobotStudio.Rapid;
+using RobotStudio.UI.Rapid;
+using ValleTia.OnlineManagement;
+using Xunit;
+
+namespace OnlineManagement.Tests
+{
+    public class DocumentTests
+    {
+        private static string OpenedEditor(string templateFile)
+        {
+            DocumentWindow.ActiveDocumentWindow = null;
+            OnlineManager.OpenTextFileFromTemplate(new FileTemplate(templateFile));
+            return (DocumentWindow.ActiveDocumentWindow as TextEditorWindow)?.Editor;
+        }
+
+        [Fact]
+        public void OpenTextFileFromTemplate_OpensRapidAndConfigurationFilesInTheirEditors()
+        {
+            Assert.Equal("RAPID", OpenedEditor("Module.mod"));
+            Assert.Equal("RAPID", OpenedEditor("System.sys"));
+            Assert.Equal("Configuration", OpenedEditor("EIO.cfg"));
+            Assert.Null(OpenedEditor("Notes.txt"));
+        }
+
+        [Fact]
+        public void GetRapidDocumentInfoControl_DescribesTheActiveTextEditorOnly()
+        {
+            OnlineManager.OpenTextFileFromTemplate(new FileTemplate("Module.mod"));
+            var editor = (TextEditorWindow)DocumentWindow.ActiveDocumentWindow;
+            Assert.Same(editor, ((RapidDocInfoControl)OnlineManager.GetRapidDocumentInfoControl()).Window);
+
+            DocumentWindow.ActiveDocumentWindow = new DocumentWindow();
+            Assert.Null(((RapidDocInfoControl)OnlineManager.GetRapidDocumentInfoControl()).Window);
+        }
+    }
+}
