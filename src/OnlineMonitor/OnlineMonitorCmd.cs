@@ -91,7 +91,7 @@ namespace ValleTia.OnlineManagement.OnlineMonitor
         /// <summary>
         /// Logs an axis once each time its state changes.
         /// </summary>
-        internal void Check(ControllerObjectReference controller, int axisNumber, RobAxis axis)
+        private void Check(ControllerObjectReference controller, int axisNumber, RobAxis axis)
         {
             bool revolute = axis.Type == RobAxisType.Revolute;
             double distance = Math.Min(axis.Value - axis.LowerLimit, axis.UpperLimit - axis.Value);

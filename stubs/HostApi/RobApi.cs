@@ -277,8 +277,7 @@ namespace RobotStudio.Services.RobApi.Desktop
 {
     public static class RobPlatformDesktopInit
     {
-        internal static bool Initialized { get; private set; }
-        public static void Initialize() { Initialized = true; }
+        public static void Initialize() { }
     }
 }
 

@@ -9,8 +9,7 @@ namespace RobotStudio.UI.Controller
 {
     public static class Setup
     {
-        internal static bool Initialized { get; private set; }
-        public static void Initialize() { Initialized = true; }
+        public static void Initialize() { }
     }
 
     public static class ControllerCommandHelper
@@ -30,9 +29,8 @@ namespace RobotStudio.UI.Rapid
 {
     public static class Setup
     {
-        internal static bool Initialized { get; private set; }
         internal static bool InitializedFull { get; private set; }
-        public static void Initialize() { Initialized = true; }
+        public static void Initialize() { }
         public static void InitializeFull() { InitializedFull = true; }
     }
 
