@@ -18,6 +18,7 @@ namespace ABB.Robotics.RobotStudio.Environment
         private readonly TreeView m_tree = new TreeView { Dock = DockStyle.Left, Width = 280, HideSelection = false };
         private readonly ListBox m_log = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
         private readonly StatusStrip m_status = new StatusStrip();
+        private readonly Dictionary<StatusBarPane, ToolStripControlHost> m_paneHosts = new Dictionary<StatusBarPane, ToolStripControlHost>();
         private bool m_exited;
 
         public HostWindow()
@@ -57,7 +58,12 @@ namespace ABB.Robotics.RobotStudio.Environment
             {
                 m_status.Items.Clear();
                 foreach (StatusBarPane pane in UIEnvironment.StatusBar.Panes)
-                    m_status.Items.Add(new ToolStripControlHost(pane.Control) { Width = pane.Width, BackColor = pane.BackColor });
+                {
+                    // One host a pane, kept while the pane is out of the strip.
+                    if (!m_paneHosts.TryGetValue(pane, out ToolStripControlHost host))
+                        m_paneHosts[pane] = host = new ToolStripControlHost(pane.Control) { Width = pane.Width, BackColor = pane.BackColor };
+                    m_status.Items.Add(host);
+                }
             };
             Application.Idle += OnIdle;
             RefreshTree();
@@ -120,6 +126,14 @@ namespace ABB.Robotics.RobotStudio.Environment
             UIEnvironment.RaiseExited(args);
             Task.WhenAll(args.ExitTasks).PumpingWait();
             Application.Idle -= OnIdle;
+        }
+
+        /// <summary>Shuts the status bar down: disposes each pane's host and control, in the strip or not.</summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            foreach (ToolStripControlHost host in m_paneHosts.Values)
+                host.Dispose();
+            base.OnFormClosed(e);
         }
     }
 
