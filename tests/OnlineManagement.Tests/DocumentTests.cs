@@ -6,14 +6,15 @@ using Xunit;
 
 namespace OnlineManagement.Tests
 {
+    /// <summary>The host calls both on its window's thread, where the control is made.</summary>
     public class DocumentTests
     {
-        private static string OpenedEditor(string templateFile)
+        private static string OpenedEditor(string templateFile) => TestHost.Ui(() =>
         {
             DocumentWindow.ActiveDocumentWindow = null;
             OnlineManager.OpenTextFileFromTemplate(new FileTemplate(templateFile));
             return (DocumentWindow.ActiveDocumentWindow as TextEditorWindow)?.Editor;
-        }
+        });
 
         [Fact]
         public void OpenTextFileFromTemplate_OpensRapidAndConfigurationFilesInTheirEditors()
@@ -25,7 +26,7 @@ namespace OnlineManagement.Tests
         }
 
         [Fact]
-        public void GetRapidDocumentInfoControl_DescribesTheActiveTextEditorOnly()
+        public void GetRapidDocumentInfoControl_DescribesTheActiveTextEditorOnly() => TestHost.Ui(() =>
         {
             OnlineManager.OpenTextFileFromTemplate(new FileTemplate("Module.mod"));
             var editor = (TextEditorWindow)DocumentWindow.ActiveDocumentWindow;
@@ -33,6 +34,6 @@ namespace OnlineManagement.Tests
 
             DocumentWindow.ActiveDocumentWindow = new DocumentWindow();
             Assert.Null(((RapidDocInfoControl)OnlineManager.GetRapidDocumentInfoControl()).Window);
-        }
+        });
     }
 }

@@ -24,27 +24,34 @@ namespace OnlineManagement.Tests
         private static ISystemBuilderHost Service() =>
             (ISystemBuilderHost)Activator.CreateInstance(typeof(OnlineManager).Assembly.GetType("ValleTia.OnlineManagement.SystemBuilderHost"), true);
 
+        /// <summary>The tool's arguments, read at once: the field is cleared when the tool exits.</summary>
+        private static string StartSystemBuilder() => TestHost.Ui(() =>
+        {
+            CommandBarButton.FromID("ToolsSystemBuilder").Execute();
+            return Static<Process>("_systemBuilderProcess").StartInfo.Arguments;
+        });
+
         [Fact]
         public void SystemBuilder_OpensTheServiceOnceAndStartsTheToolWithItsAddress()
         {
-            TestHost.Execute("ToolsSystemBuilder");
+            string arguments = StartSystemBuilder();
             string address = Static<string>("_systemBuilderHostAddress");
             var host = Static<ServiceHost>("_systemBuilderHost");
             Assert.Equal(8, address.Length);
             Assert.Equal(CommunicationState.Opened, host.State);
-            Assert.Equal("-virtualKey -hostAddress " + address, Static<Process>("_systemBuilderProcess").StartInfo.Arguments);
+            Assert.Equal("-virtualKey -hostAddress " + address, arguments);
 
             AppConfiguration.InternalUse = true;
             try
             {
-                TestHost.Execute("ToolsSystemBuilder");
+                arguments = StartSystemBuilder();
             }
             finally
             {
                 AppConfiguration.InternalUse = false;
             }
             Assert.Same(host, Static<ServiceHost>("_systemBuilderHost"));
-            Assert.Equal("-virtualKey -hostAddress " + address + " -testRack ", Static<Process>("_systemBuilderProcess").StartInfo.Arguments);
+            Assert.Equal("-virtualKey -hostAddress " + address + " -testRack ", arguments);
         }
 
         [Fact]
