@@ -25,7 +25,8 @@ namespace ValleTia.GUISupport
         internal static void SetFeatureLevel(FeatureLevel level) { s_featureLevel = level; }
 
         public static bool InternalUse { get; set; }
-        public static string Bin32Directory => AppDomain.CurrentDomain.BaseDirectory;
+        /// <summary>The host's folder: the one of its own assembly, whichever process loads it.</summary>
+        public static string Bin32Directory => System.IO.Path.GetDirectoryName(typeof(AppConfiguration).Assembly.Location);
         public static string UserProjectDirectory => (string)Options.GetValue("RobotStudio", "Directories.UserProjects");
         public static string UserRobotStudioDirectory => (string)Options.GetValue("RobotStudio", "Directories.UserDocuments");
 

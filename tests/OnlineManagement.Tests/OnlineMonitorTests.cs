@@ -112,7 +112,7 @@ namespace OnlineManagement.Tests
 
         private static string[] RunAt(FeatureLevel level)
         {
-            AppDomain domain = AppDomain.CreateDomain(level.ToString(), null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            AppDomain domain = AppDomain.CreateDomain(level.ToString(), null, new AppDomainSetup { ApplicationBase = AppConfiguration.Bin32Directory });
             try
             {
                 var run = (FeatureLevelRun)domain.CreateInstanceAndUnwrap(typeof(FeatureLevelRun).Assembly.FullName, typeof(FeatureLevelRun).FullName);

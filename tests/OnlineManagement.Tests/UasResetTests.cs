@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using ABB.Robotics.RobotStudio.Environment;
+using ValleTia.GUISupport;
 using ValleTia.OnlineManagement;
 using Xunit;
 
@@ -26,7 +27,7 @@ namespace OnlineManagement.Tests
 
         private void StartWeb()
         {
-            var info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ControllerWeb.exe"), _address)
+            var info = new ProcessStartInfo(Path.Combine(AppConfiguration.Bin32Directory, "ControllerWeb.exe"), _address)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
