@@ -53,7 +53,7 @@ namespace ABB.Robotics.RobotStudio.Controllers
     public class ControllerReferenceCollection : IEnumerable<ControllerObjectReference>
     {
         private static readonly XElement[] s_network = XDocument.Load(Path.Combine(
-            Path.GetDirectoryName(typeof(ControllerReferenceCollection).Assembly.Location), "Controllers.xml")).Root.Elements("Controller").ToArray();
+            ValleTia.GUISupport.AppConfiguration.Bin32Directory, "Controllers.xml")).Root.Elements("Controller").ToArray();
         private readonly List<ControllerObjectReference> m_references = new List<ControllerObjectReference>();
 
         internal ControllerReferenceCollection()
