@@ -80,9 +80,13 @@ namespace OnlineManagement.Tests
         private static bool Visible(string host)
         {
             Environment.SetEnvironmentVariable("UAS_RESET_HOST", host);
-            var args = new UpdateCommandUIEventArgs();
-            new UASReset().OnUpdateUi("UASReset", args);
-            return args.Visible && args.Enabled;
+            // The host updates its commands on the window's thread.
+            return TestHost.Ui(() =>
+            {
+                var args = new UpdateCommandUIEventArgs();
+                new UASReset().OnUpdateUi("UASReset", args);
+                return args.Visible && args.Enabled;
+            });
         }
 
         [Fact]
