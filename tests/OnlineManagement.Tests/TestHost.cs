@@ -31,6 +31,10 @@ namespace OnlineManagement.Tests
             HostWindow window = null;
             var thread = new Thread(() =>
             {
+                // Windows Forms opens its display first and keeps it: System.Drawing's start, in the
+                // first control, opens and closes one of its own, and an X server left without
+                // clients resets, when Windows Forms' open can fail ("Could not open display").
+                _ = SystemInformation.MouseButtons;
                 window = new HostWindow();
                 OnlineManager.Initialize();
                 Logger.MessageAdded += Collect;
