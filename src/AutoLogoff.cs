@@ -21,10 +21,11 @@ namespace ValleTia.OnlineManagement
 			_bEnabled = (bool)Options.GetValue("RobotStudioOnline", "AutomaticTimeout.Enabled");
 			_unMinutes = (int)Options.GetValue("RobotStudioOnline", "AutomaticTimeout.Time");
 			
-			if (_bEnabled==true)
+			if (_bEnabled==true && _unMinutes > 0)
 			{
 				// Minutes to milliseconds, e.g. 15 minutes gives 900000. The timer is only created
-				// here, not started; StartTimer starts it.
+				// here, not started; StartTimer starts it. A zero or negative time is left to
+				// StartTimer, as the timer refuses such an interval.
 				_timerAutomaticTimeout.Interval = (int)(_unMinutes*60*1000);
 			}
 

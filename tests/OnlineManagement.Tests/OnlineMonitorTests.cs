@@ -110,19 +110,21 @@ namespace OnlineManagement.Tests
             }
         }
 
-        private static string[] RunAt(FeatureLevel level)
+        /// <summary>Makes a T in a fresh application domain, calls it and unloads the domain.</summary>
+        internal static TResult InFreshDomain<T, TResult>(string name, Func<T, TResult> call) where T : MarshalByRefObject
         {
-            AppDomain domain = AppDomain.CreateDomain(level.ToString(), null, new AppDomainSetup { ApplicationBase = AppConfiguration.Bin32Directory });
+            AppDomain domain = AppDomain.CreateDomain(name, null, new AppDomainSetup { ApplicationBase = AppConfiguration.Bin32Directory });
             try
             {
-                var run = (FeatureLevelRun)domain.CreateInstanceAndUnwrap(typeof(FeatureLevelRun).Assembly.FullName, typeof(FeatureLevelRun).FullName);
-                return run.Run(level);
+                return call((T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName));
             }
             finally
             {
                 AppDomain.Unload(domain);
             }
         }
+
+        private static string[] RunAt(FeatureLevel level) => InFreshDomain<FeatureLevelRun, string[]>(level.ToString(), run => run.Run(level));
 
         [Fact]
         public void FeatureLevels_MinimalDisablesTheMonitorAndFullInitializesTheFullSetDespiteTheLicence()

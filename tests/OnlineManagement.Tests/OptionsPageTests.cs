@@ -74,9 +74,22 @@ namespace OnlineManagement.Tests
             });
         }
 
+        /// <summary>Starts the module with automatic logoff on after a stored time of zero minutes.</summary>
+        public class ZeroTimeoutStart : MarshalByRefObject
+        {
+            public bool Run()
+            {
+                Options.SetValue("RobotStudioOnline", "AutomaticTimeout.Enabled", true);
+                Options.SetValue("RobotStudioOnline", "AutomaticTimeout.Time", 0);
+                OnlineManager.Initialize();
+                return true;
+            }
+        }
+
         [Fact]
         public void AutomaticLogoff_LogsOffEveryControllerAfterTheSetMinutes()
         {
+            Assert.True(OnlineMonitorTests.InFreshDomain<ZeroTimeoutStart, bool>("ZeroTimeout", run => run.Run()));
             TestHost.Ui(() =>
             {
                 var dialog = new OptionsDialog();
