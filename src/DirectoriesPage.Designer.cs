@@ -360,7 +360,11 @@ namespace ValleTia.OnlineManagement
 
         public bool HasErrors()
         {
-            return !string.IsNullOrEmpty(errorProvider1.GetError(textBoxUserProjects));
+            return !string.IsNullOrEmpty(errorProvider1.GetError(textBoxUserProjects)) ||
+                   !string.IsNullOrEmpty(errorProvider1.GetError(textBoxUserDocs)) ||
+                   !string.IsNullOrEmpty(errorProvider1.GetError(textBoxPakLocation)) ||
+                   !string.IsNullOrEmpty(errorProvider1.GetError(textBoxUnpackLocation)) ||
+                   !string.IsNullOrEmpty(errorProvider1.GetError(textBoxMediaPool));
         }
 
         #region IOptionsPage implementation

@@ -132,6 +132,7 @@ namespace OnlineManagement.Tests
                 Field<TextBox>(page, "textBoxUserProjects").Text = folder;
                 Field<TextBox>(page, "textBoxMediaPool").Text = folder + "-missing";
                 Assert.NotEqual("", Field<ErrorProvider>(page, "errorProvider1").GetError(Field<TextBox>(page, "textBoxMediaPool")));
+                Assert.False(dialog.Ok());
                 Field<TextBox>(page, "textBoxMediaPool").Text = "";
                 Assert.True(dialog.Ok());
                 Assert.Equal(folder, Options.GetValue("RobotStudio", "Directories.UserProjects"));
