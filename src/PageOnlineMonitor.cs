@@ -112,12 +112,13 @@ namespace ValleTia.OnlineManagement
             // shown as 0.05. Values above MaxValue are not clamped.
             numericUpDownUpdateRate.Value = updateRate < numericUpDownUpdateRate.MinValue ? numericUpDownUpdateRate.MinValue : updateRate;
             // If these assignments raise ValueChanged, its handler lifts each warning limit to at
-            // least the error limit shown at that moment.
-            numericUpDownRevoluteWarning.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute"));
+            // least the error limit shown at that moment, so each error limit is loaded before its
+            // warning limit.
             // The key string must stay identical to the one used in SetDefault and Apply.
             numericUpDownRevoluteError.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitRevoltue"));
-            numericUpDownLinearWarning.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic"));
+            numericUpDownRevoluteWarning.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute"));
             numericUpDownLinearError.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitPrismatic"));
+            numericUpDownLinearWarning.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic"));
             numericUpDownAxis5SingularityWarning.Value = Convert.ToDouble(Options.GetValue("RobotStudioOnline", "OnlineMonitor.WarningSingularityAxisFive"));
              // Cleared after all assignments, because their change handlers may have set it.
              modified = false;
@@ -130,10 +131,11 @@ namespace ValleTia.OnlineManagement
 		{            
             // Unlike Reset, this does not clamp the update rate to MinValue.
             numericUpDownUpdateRate.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.UpdateRate"));
-            numericUpDownRevoluteWarning.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute"));
+            // Each error limit before its warning limit, as in Reset.
             numericUpDownRevoluteError.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitRevoltue"));
-            numericUpDownLinearWarning.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic"));
+            numericUpDownRevoluteWarning.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute"));
             numericUpDownLinearError.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitPrismatic"));
+            numericUpDownLinearWarning.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic"));
             numericUpDownAxis5SingularityWarning.Value = Convert.ToDouble(Options.GetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningSingularityAxisFive"));
 		}
 

@@ -155,6 +155,13 @@ namespace OnlineManagement.Tests
                 Assert.Equal(0.2, warning.Value);
                 warning.Text = "0.1";
                 Assert.Equal(0.2, warning.Value);
+                // Reset and the defaults bring back the warning limit, not the raised one.
+                page.Reset();
+                Assert.Equal(0.05, warning.Value);
+                error.Text = "0.2";
+                page.SetDefault();
+                Assert.Equal(0.05, warning.Value);
+                error.Text = "0.2";
                 Field<NumericTextBox>(page, "numericUpDownUpdateRate").Text = "0.01";
                 Assert.False(dialog.Ok());
                 Field<NumericTextBox>(page, "numericUpDownUpdateRate").Text = "2";
