@@ -202,14 +202,15 @@ namespace ValleTia.OnlineManagement
 		}
 
 		/// <summary>
-		/// Leaves modified as the control events set it, so the page reports a change only if a
-		/// shown value actually moved.
+		/// The control events set modified for the shown values; the ports' settings, hidden ones
+		/// too, change without an event, so a page with ports is marked modified here.
 		/// </summary>
 		public void SetDefault()
 		{
 			foreach (string text in this.comboBoxPort.Items)
 			{
 				this.portSettings[text] = new PageTerminal.ComSettings();
+				this.modified = true;
 			}
 			if (this.curPort != null)
 			{
