@@ -27,8 +27,6 @@ using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.Windows.Forms;
 using SystemBuilder;
-using BindingFlags = System.Reflection.BindingFlags;
-using SystemIcons = System.Drawing.SystemIcons;
 using Cursor = System.Windows.Forms.Cursor;
 
 namespace ValleTia.OnlineManagement
@@ -46,30 +44,30 @@ namespace ValleTia.OnlineManagement
     {
       // Guard so that repeated calls never subscribe the event handlers or register commands a
       // second time.
-      if (OnlineManager.m_initialized)
+      if (m_initialized)
         return;
-      OnlineManager.m_initialized = true;
+      m_initialized = true;
       RobPlatformDesktopInit.Initialize();
       // The original cursor is restored at the end, but only on a normal return; if an exception
       // occurs, the wait cursor is left in place.
       Cursor current = Cursor.Current;
       Cursor.Current = Cursors.WaitCursor;
-      UIEnvironment.Exited += new EventHandler(OnlineManager.UIEnvironment_Exited);
-      Application.ApplicationExit += new EventHandler(OnlineManager.Application_ApplicationExit);
-      ControllerManager.ControllerAdded += new ControllerReferenceChangedEventHandler(OnlineManager.ControllerManager_ControllerAdded);
-      ControllerManager.ControllerRemoved += new ControllerReferenceChangedEventHandler(OnlineManager.ControllerManager_ControllerRemoved);
+      UIEnvironment.Exited += new EventHandler(UIEnvironment_Exited);
+      Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
+      ControllerManager.ControllerAdded += new ControllerReferenceChangedEventHandler(ControllerManager_ControllerAdded);
+      ControllerManager.ControllerRemoved += new ControllerReferenceChangedEventHandler(ControllerManager_ControllerRemoved);
       EditCommands.Register();
       ControllerObjectHandler.Register();
       RobotStudio.UI.Controller.Setup.Initialize();
-      OnlineManager.InitializeCommands();
+      InitializeCommands();
       if (AppConfiguration.FeatureLevel == FeatureLevel.Full)
-        OnlineManager.InitializeFull();
-      OnlineManager.InitOptions();
-      OnlineManager.m_autoLogoff = new AutoLogoff();
-      OnlineManager.m_autoLogoff.Init();
-      ControllerManager.DataRecorder.Sources.Add((DataRecorderSourceBase) new DataRecorderOnlineControllerSource("RobotStudio.OnlineControllerSource"));
-      RobInstall.RpkProvider = (IRobInstallRpkProvider) new RobInstallRpkProvider();
-      OnlineManager.SetupCommunicationFeedbackStatusbar();
+        InitializeFull();
+      InitOptions();
+      m_autoLogoff = new AutoLogoff();
+      m_autoLogoff.Init();
+      ControllerManager.DataRecorder.Sources.Add(new DataRecorderOnlineControllerSource("RobotStudio.OnlineControllerSource"));
+      RobInstall.RpkProvider = new RobInstallRpkProvider();
+      SetupCommunicationFeedbackStatusbar();
       RobLocalizedTexts.UseControllerLanguage = (bool) Options.GetValue("RobotStudio", "Controller.UseControllerLanguage");
       Cursor.Current = current;
     }
@@ -79,9 +77,9 @@ namespace ValleTia.OnlineManagement
       PictureBox pb = new PictureBox();
       pb.BorderStyle = BorderStyle.None;
       pb.BackColor = System.Drawing.Color.Transparent;
-      pb.Image = (System.Drawing.Image) Images.WorkingGray;
+      pb.Image = Images.WorkingGray;
       pb.Size = pb.Image.Size;
-      StatusBarPane workingPane = new StatusBarPane((Control) pb);
+      StatusBarPane workingPane = new StatusBarPane(pb);
       workingPane.BackColor = System.Drawing.Color.Transparent;
       // Four pixels wider than the image to leave a small margin around it.
       workingPane.Width = pb.Width + 4;
@@ -92,12 +90,12 @@ namespace ValleTia.OnlineManagement
       // Captured by the idle handler below and holds whether the pane is currently in the status
       // bar.
       bool paneVisible = false;
-      UIEnvironment.Idle += (EventHandler) ((s, e) =>
+      UIEnvironment.Idle += (s, e) =>
       {
         // Sums the commands still executing on real controllers that use a low-bandwidth
         // connection; the pane shows only while that total is above zero, so virtual controllers
         // and normal connections never trigger it.
-        bool shouldShow = ControllerManager.ControllerReferences.Select<ControllerObjectReference, RobControllerConnection>((Func<ControllerObjectReference, RobControllerConnection>) (c => c.RobControllerConnection)).Where<RobControllerConnection>((Func<RobControllerConnection, bool>) (r => r.ControllerInfo.Type == RobCtrlType.RealController)).Where<RobControllerConnection>((Func<RobControllerConnection, bool>) (r => r.LowBandwidthConnection)).Sum<RobControllerConnection>((Func<RobControllerConnection, int>) (r => r.ExecutingCommandCount)) > 0;
+        bool shouldShow = ControllerManager.ControllerReferences.Select(c => c.RobControllerConnection).Where(r => r.ControllerInfo.Type == RobCtrlType.RealController).Where(r => r.LowBandwidthConnection).Sum(r => r.ExecutingCommandCount) > 0;
         // Compares with the last applied state so the status bar is changed only when visibility
         // flips, not on every idle tick.
         if (shouldShow == paneVisible)
@@ -109,7 +107,7 @@ namespace ValleTia.OnlineManagement
           UIEnvironment.StatusBar.Panes.Insert(0, workingPane);
         else
           UIEnvironment.StatusBar.Panes.Remove(workingPane);
-      });
+      };
     }
 
     private static void ControllerManager_ControllerAdded(object sender, ControllerReferenceChangedEventArgs e)
@@ -136,7 +134,7 @@ namespace ValleTia.OnlineManagement
       ExitedEventArgs exitedEventArgs = e as ExitedEventArgs;
       // Copied to an array first because removing references changes the collection being
       // enumerated.
-      foreach (ControllerObjectReference controllerObjectReference in ControllerManagerInternal.OnlineControllerReferences.ToArray<ControllerObjectReference>())
+      foreach (ControllerObjectReference controllerObjectReference in ControllerManagerInternal.OnlineControllerReferences.ToArray())
       {
         try
         {
@@ -151,25 +149,25 @@ namespace ValleTia.OnlineManagement
       }
       try
       {
-        if (OnlineManager._systemBuilderProcess != null)
+        if (_systemBuilderProcess != null)
         {
-          OnlineManager._systemBuilderProcess.CloseMainWindow();
-          OnlineManager._systemBuilderProcess.Dispose();
-          OnlineManager._systemBuilderProcess = (Process) null;
+          _systemBuilderProcess.CloseMainWindow();
+          _systemBuilderProcess.Dispose();
+          _systemBuilderProcess = null;
         }
         // The early return is still inside the try block; the process close below has its own
         // empty catch so that the field is always cleared.
-        if (OnlineManager._gandalfProcess == null)
+        if (_gandalfProcess == null)
           return;
         try
         {
-          OnlineManager._gandalfProcess.CloseMainWindow();
-          OnlineManager._gandalfProcess.Dispose();
+          _gandalfProcess.CloseMainWindow();
+          _gandalfProcess.Dispose();
         }
         catch
         {
         }
-        OnlineManager._gandalfProcess = (Process) null;
+        _gandalfProcess = null;
       }
       catch (Exception ex)
       {
@@ -179,29 +177,29 @@ namespace ValleTia.OnlineManagement
 
     private static void Application_ApplicationExit(object sender, EventArgs e)
     {
-      if (OnlineManager.m_autoLogoff == null)
+      if (m_autoLogoff == null)
         return;
-      OnlineManager.m_autoLogoff.Dispose();
+      m_autoLogoff.Dispose();
     }
 
     private static void InitializeCommands()
     {
       Setup.Initialize();
-      CommandBarButton.FromID("ToolsSystemBuilder").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.ToolsSystemBuilder_ExecuteCommand);
-      CommandBarButton.FromID("ToolsImportAdditionalOptions").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.ToolsImportAdditionalOptions_ExecuteCommand);
-      CommandBarButton.FromID("OnlineImportControllers").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.OnlineImportControllers_ExecuteCommand);
-      CommandBarButton.FromID("OnlineExportControllers").UpdateCommandUI += new UpdateCommandUIEventHandler(OnlineManager.OnlineExportControllers_UpdateCommandUI);
-      CommandBarButton.FromID("OnlineExportControllers").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.OnlineExportControllers_ExecuteCommand);
-      CommandBarButton.FromID("ToolsInstallationManager").ExecuteCommand += new ExecuteCommandEventHandler(OnlineManager.ToolsInstallationManager_ExecuteCommand);
+      CommandBarButton.FromID("ToolsSystemBuilder").ExecuteCommand += new ExecuteCommandEventHandler(ToolsSystemBuilder_ExecuteCommand);
+      CommandBarButton.FromID("ToolsImportAdditionalOptions").ExecuteCommand += new ExecuteCommandEventHandler(ToolsImportAdditionalOptions_ExecuteCommand);
+      CommandBarButton.FromID("OnlineImportControllers").ExecuteCommand += new ExecuteCommandEventHandler(OnlineImportControllers_ExecuteCommand);
+      CommandBarButton.FromID("OnlineExportControllers").UpdateCommandUI += new UpdateCommandUIEventHandler(OnlineExportControllers_UpdateCommandUI);
+      CommandBarButton.FromID("OnlineExportControllers").ExecuteCommand += new ExecuteCommandEventHandler(OnlineExportControllers_ExecuteCommand);
+      CommandBarButton.FromID("ToolsInstallationManager").ExecuteCommand += new ExecuteCommandEventHandler(ToolsInstallationManager_ExecuteCommand);
       new UASReset().Register("UASReset");
       if (AppConfiguration.FeatureLevel != FeatureLevel.Minimal)
       {
-        OnlineManager.InitializeOnlineMonitor();
+        InitializeOnlineMonitor();
       }
       else
       {
-        ((CommandBarControl) CommandBarButton.FromID("OnlineMonitor")).TrackCommandBarControl += (TrackCommandBarControlEventHandler) ((s, e) => e.DisabledReason = Resources.NotSupportedMinimal);
-        ((CommandBarControl) CommandBarButton.FromID("CollisionAvoidanceHandCfg")).TrackCommandBarControl += (TrackCommandBarControlEventHandler) ((s, e) => e.DisabledReason = Resources.NotSupportedMinimal);
+        CommandBarButton.FromID("OnlineMonitor").TrackCommandBarControl += (s, e) => e.DisabledReason = Resources.NotSupportedMinimal;
+        CommandBarButton.FromID("CollisionAvoidanceHandCfg").TrackCommandBarControl += (s, e) => e.DisabledReason = Resources.NotSupportedMinimal;
       }
     }
 
@@ -241,20 +239,20 @@ namespace ValleTia.OnlineManagement
     {
       try
       {
-        if (OnlineManager._gandalfProcess != null && OnlineManager._gandalfProcess.MainWindowHandle != IntPtr.Zero)
+        if (_gandalfProcess != null && _gandalfProcess.MainWindowHandle != IntPtr.Zero)
         {
-          Win32.SetForegroundWindow(OnlineManager._gandalfProcess.MainWindowHandle);
+          Win32.SetForegroundWindow(_gandalfProcess.MainWindowHandle);
           return;
         }
       }
       catch
       {
       }
-      OnlineManager._gandalfProcess = Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "InstallationManager.exe"));
-      OnlineManager._gandalfProcess.EnableRaisingEvents = true;
+      _gandalfProcess = Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "InstallationManager.exe"));
+      _gandalfProcess.EnableRaisingEvents = true;
       // Clears the field when the installer exits on its own, so the next command starts a fresh
       // process.
-      OnlineManager._gandalfProcess.Exited += (EventHandler) ((ss, ee) => OnlineManager._gandalfProcess = (Process) null);
+      _gandalfProcess.Exited += (ss, ee) => _gandalfProcess = null;
     }
 
     private static void ToolsImportAdditionalOptions_ExecuteCommand(object sender, ExecuteCommandEventArgs e)
@@ -269,40 +267,40 @@ namespace ValleTia.OnlineManagement
       // ignored, and a new one is started.
       try
       {
-        if (OnlineManager._systemBuilderProcess != null && OnlineManager._systemBuilderProcess.MainWindowHandle != IntPtr.Zero)
+        if (_systemBuilderProcess != null && _systemBuilderProcess.MainWindowHandle != IntPtr.Zero)
         {
-          Win32.SetForegroundWindow(OnlineManager._systemBuilderProcess.MainWindowHandle);
+          Win32.SetForegroundWindow(_systemBuilderProcess.MainWindowHandle);
           return;
         }
       }
       catch
       {
       }
-      if (OnlineManager._systemBuilderHost == null)
+      if (_systemBuilderHost == null)
       {
         // The first eight hex characters of a new GUID give a per-session pipe name, so two
         // running instances of the tool do not share a named-pipe address.
-        OnlineManager._systemBuilderHostAddress = Guid.NewGuid().ToString("N").Substring(0, 8);
+        _systemBuilderHostAddress = Guid.NewGuid().ToString("N").Substring(0, 8);
         // The host is created and opened only once per session and then reused by every later
         // SystemBuilder launch; the address passed on the command line must match the address of
         // the open host.
-        OnlineManager._systemBuilderHost = new ServiceHost(typeof (SystemBuilderHost), new Uri[1]{ new Uri("net.pipe://localhost/" + OnlineManager._systemBuilderHostAddress) });
-        OnlineManager._systemBuilderHost.AddServiceEndpoint(typeof (ISystemBuilderHost), (System.ServiceModel.Channels.Binding) new NetNamedPipeBinding()
+        _systemBuilderHost = new ServiceHost(typeof (SystemBuilderHost), new[] { new Uri("net.pipe://localhost/" + _systemBuilderHostAddress) });
+        _systemBuilderHost.AddServiceEndpoint(typeof (ISystemBuilderHost), new NetNamedPipeBinding()
         {
           // A 24-hour receive timeout keeps an idle SystemBuilder session from having its channel
           // closed while the tool stays open.
           ReceiveTimeout = TimeSpan.FromHours(24.0)
         }, "SystemBuilderHost");
-        OnlineManager._systemBuilderHost.Open();
+        _systemBuilderHost.Open();
       }
-      string str = "-virtualKey -hostAddress " + OnlineManager._systemBuilderHostAddress;
+      string arguments = "-virtualKey -hostAddress " + _systemBuilderHostAddress;
       if (AppConfiguration.InternalUse)
-        str += " -testRack ";
-      OnlineManager._systemBuilderProcess = Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "SystemBuilder.exe"), str);
-      OnlineManager._systemBuilderProcess.EnableRaisingEvents = true;
+        arguments += " -testRack ";
+      _systemBuilderProcess = Process.Start(Path.Combine(AppConfiguration.Bin32Directory, "SystemBuilder.exe"), arguments);
+      _systemBuilderProcess.EnableRaisingEvents = true;
       // Clears the field when the tool exits on its own, so the next command starts a fresh
       // process.
-      OnlineManager._systemBuilderProcess.Exited += (EventHandler) ((ss, ee) => OnlineManager._systemBuilderProcess = (Process) null);
+      _systemBuilderProcess.Exited += (ss, ee) => _systemBuilderProcess = null;
     }
 
     private static void OnlineExportControllers_UpdateCommandUI(
@@ -310,7 +308,7 @@ namespace ValleTia.OnlineManagement
       UpdateCommandUIEventArgs e)
     {
       // Export is enabled only when there is at least one non-station controller to write out.
-      e.Enabled = ControllerManager.ControllerReferences.Any<ControllerObjectReference>((Func<ControllerObjectReference, bool>) (c => !c.IsStationController));
+      e.Enabled = ControllerManager.ControllerReferences.Any(c => !c.IsStationController);
     }
 
     /// <summary>
@@ -326,17 +324,17 @@ namespace ValleTia.OnlineManagement
         ShellOpenFileDialog ofd = new ShellOpenFileDialog();
         ofd.DefaultExt = ".rsctrl";
         ofd.SetFilter(Resources.ControllerListsFilter);
-        ofd.AddPlaces(new string[1]
+        ofd.AddPlaces(new[]
         {
           AppConfiguration.UserProjectDirectory
         });
         ofd.Title = Resources.ImportControllerList;
-        if (ofd.ShowDialog((IWin32Window) UIEnvironment.MainWindow) != DialogResult.OK)
+        if (ofd.ShowDialog(UIEnvironment.MainWindow) != DialogResult.OK)
           return;
         UIEnvironment.ActiveRibbonTab = UIEnvironment.RibbonTabs["Controller"];
         // Must be read before the import adds controllers; the imported file becomes the current
         // controller list only if no non-station controllers were present beforehand.
-        bool wasEmpty = !ControllerManager.ControllerReferences.Any<ControllerObjectReference>((Func<ControllerObjectReference, bool>) (c => !c.IsStationController));
+        bool wasEmpty = !ControllerManager.ControllerReferences.Any(c => !c.IsStationController);
         if (await ControllerListSupport.ImportFromXml(ofd.FileName))
         {
           if (wasEmpty)
@@ -359,28 +357,28 @@ namespace ValleTia.OnlineManagement
       shellSaveFileDialog.DefaultExt = ".rsctrl";
       shellSaveFileDialog.SetFilter(Resources.ControllerListsFilter);
       shellSaveFileDialog.Title = Resources.ExportControllerList;
-      if (shellSaveFileDialog.ShowDialog((IWin32Window) UIEnvironment.MainWindow) != DialogResult.OK)
+      if (shellSaveFileDialog.ShowDialog(UIEnvironment.MainWindow) != DialogResult.OK)
         return;
       ControllerListSupport.ExportToXml(shellSaveFileDialog.FileName);
     }
 
     private static void InitOptions()
     {
-      Options.SetDefaultValue("RobotStudioOnline", "AutomaticTimeout.Enabled", (object) false);
-      Options.SetDefaultValue("RobotStudioOnline", "AutomaticTimeout.Time", (object) 15);
-      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinFontSize", (object) 10);
-      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinBufferSize", (object) 300);
-      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinCmdItems", (object) 10);
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.UpdateRate", (object) 1.0);
+      Options.SetDefaultValue("RobotStudioOnline", "AutomaticTimeout.Enabled", false);
+      Options.SetDefaultValue("RobotStudioOnline", "AutomaticTimeout.Time", 15);
+      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinFontSize", 10);
+      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinBufferSize", 300);
+      Options.SetDefaultValue("RobotStudioOnline", "Terminal.WinCmdItems", 10);
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.UpdateRate", 1.0);
       // Angular limits are stored in radians; 5 degrees is about 0.0873 rad and 1 degree is about
       // 0.0175 rad.
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute", (object) Globals.DegToRad(5.0));
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitRevolute", Globals.DegToRad(5.0));
       // The key is spelled "Revoltue"; any code that reads this option must use the same spelling.
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitRevoltue", (object) Globals.DegToRad(1.0));
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitRevoltue", Globals.DegToRad(1.0));
       // Prismatic limits are linear values, 0.05 for the warning and 0.01 for the error.
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic", (object) 0.05);
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitPrismatic", (object) 0.01);
-      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningSingularityAxisFive", (object) Globals.DegToRad(5.0));
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningLimitPrismatic", 0.05);
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.ErrorLimitPrismatic", 0.01);
+      Options.SetDefaultValue("RobotStudioOnline", "OnlineMonitor.WarningSingularityAxisFive", Globals.DegToRad(5.0));
       UIEnvironment.ApplicationMenu.OptionsPages.Add(typeof (PageAuthentication));
       UIEnvironment.ApplicationMenu.OptionsPages.Add(typeof (DirectoriesPage));
       if (AppConfiguration.InternalUse)
@@ -396,9 +394,9 @@ namespace ValleTia.OnlineManagement
     {
       // .mod and .sys open in the RAPID editor and .cfg in the configuration editor; any other
       // extension is ignored.
-      if (!(template.Type.Extension == ".mod") && !(template.Type.Extension == ".sys"))
+      if (template.Type.Extension != ".mod" && template.Type.Extension != ".sys")
       {
-        if (!(template.Type.Extension == ".cfg"))
+        if (template.Type.Extension != ".cfg")
           return;
         CfgTextEditorPresenter.OpenFromTemplate(template);
       }
@@ -413,7 +411,7 @@ namespace ValleTia.OnlineManagement
       // initialized.
       if (ABB.Robotics.RobotStudio.Environment.DocumentWindow.ActiveDocumentWindow is TextEditorWindow activeDocumentWindow)
         rapidDocInfoControl.Initialize(activeDocumentWindow);
-      return (System.Windows.Forms.Control) rapidDocInfoControl;
+      return rapidDocInfoControl;
     }
   }
 }
