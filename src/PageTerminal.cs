@@ -26,7 +26,7 @@ namespace ValleTia.OnlineManagement
 			public string parity = "none";
 		}
 
-		private Dictionary<string, PageTerminal.ComSettings> portSettings = new Dictionary<string, ComSettings>();
+		private Dictionary<string, ComSettings> portSettings = new Dictionary<string, ComSettings>();
 
 		private string curPort;
 
@@ -82,7 +82,7 @@ namespace ValleTia.OnlineManagement
 		{
 			get
 			{
-				return ValleTia.OnlineManagement.Resources.CaptionTerminal;
+				return Resources.CaptionTerminal;
 			}
 		}
 
@@ -90,7 +90,7 @@ namespace ValleTia.OnlineManagement
 		{
 			get
 			{
-				return ValleTia.OnlineManagement.Resources.DescriptionTerminal;
+				return Resources.DescriptionTerminal;
 			}
 		}
 
@@ -98,7 +98,7 @@ namespace ValleTia.OnlineManagement
 		{
 			get
 			{
-				return ValleTia.OnlineManagement.Resources.GroupOnline;
+				return Resources.GroupOnline;
 			}
 		}
 
@@ -126,13 +126,11 @@ namespace ValleTia.OnlineManagement
 			Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DEVICEMAP\\SERIALCOMM");
 			if (registryKey != null)
 			{
-				string[] valueNames = registryKey.GetValueNames();
-				for (int i = 0; i < valueNames.Length; i++)
+				foreach (string valueName in registryKey.GetValueNames())
 				{
-					string text = valueNames[i];
-					string str = (string)registryKey.GetValue(text);
-					this.portSettings[str] = new PageTerminal.ComSettings();
-					this.comboBoxPort.Items.Add(str);
+					string port = (string)registryKey.GetValue(valueName);
+					this.portSettings[port] = new ComSettings();
+					this.comboBoxPort.Items.Add(port);
 				}
 				registryKey.Dispose();
 			}
@@ -162,29 +160,29 @@ namespace ValleTia.OnlineManagement
 
 		public void Reset()
 		{
-			foreach (string text in this.comboBoxPort.Items)
+			foreach (string port in this.comboBoxPort.Items)
 			{
 				// Keys take the form "<port>.BaudRate", e.g. "COM1.BaudRate". A missing key keeps
 				// the value already held, not the default.
-				object value = Options.GetValue("RobotStudioOnline", text + ".BaudRate");
+				object value = Options.GetValue("RobotStudioOnline", port + ".BaudRate");
 				if (value != null)
 				{
-					this.portSettings[text].baudRate = (string)value;
+					this.portSettings[port].baudRate = (string)value;
 				}
-				value = Options.GetValue("RobotStudioOnline", text + ".DataBits");
+				value = Options.GetValue("RobotStudioOnline", port + ".DataBits");
 				if (value != null)
 				{
-					this.portSettings[text].dataBits = (string)value;
+					this.portSettings[port].dataBits = (string)value;
 				}
-				value = Options.GetValue("RobotStudioOnline", text + ".StopBits");
+				value = Options.GetValue("RobotStudioOnline", port + ".StopBits");
 				if (value != null)
 				{
-					this.portSettings[text].stopBits = (string)value;
+					this.portSettings[port].stopBits = (string)value;
 				}
-				value = Options.GetValue("RobotStudioOnline", text + ".Parity");
+				value = Options.GetValue("RobotStudioOnline", port + ".Parity");
 				if (value != null)
 				{
-					this.portSettings[text].parity = (string)value;
+					this.portSettings[port].parity = (string)value;
 				}
 			}
 			if (this.curPort != null)
@@ -193,9 +191,9 @@ namespace ValleTia.OnlineManagement
 			}
 			// The stored values must be boxed ints for the unboxing cast. NumericUpDown throws if
 			// a value falls outside Minimum..Maximum (font 7–16, buffer 50–3000).
-			this.numericUpDownFontSize.Value = (decimal)((int)Options.GetValue("RobotStudioOnline", "Terminal.WinFontSize"));
-			this.numericUpDownBufferSize.Value = (decimal)((int)Options.GetValue("RobotStudioOnline", "Terminal.WinBufferSize"));
-			this.numericUpDownCmdItems.Value = (decimal)((int)Options.GetValue("RobotStudioOnline", "Terminal.WinCmdItems"));
+			this.numericUpDownFontSize.Value = (int)Options.GetValue("RobotStudioOnline", "Terminal.WinFontSize");
+			this.numericUpDownBufferSize.Value = (int)Options.GetValue("RobotStudioOnline", "Terminal.WinBufferSize");
+			this.numericUpDownCmdItems.Value = (int)Options.GetValue("RobotStudioOnline", "Terminal.WinCmdItems");
 			// Cleared after the UI sync, because UpdateUI and the value setters raise the handlers
 			// that set modified.
 			this.modified = false;
@@ -207,18 +205,18 @@ namespace ValleTia.OnlineManagement
 		/// </summary>
 		public void SetDefault()
 		{
-			foreach (string text in this.comboBoxPort.Items)
+			foreach (string port in this.comboBoxPort.Items)
 			{
-				this.portSettings[text] = new PageTerminal.ComSettings();
+				this.portSettings[port] = new ComSettings();
 				this.modified = true;
 			}
 			if (this.curPort != null)
 			{
 				this.UpdateUI(this.curPort);
 			}
-			this.numericUpDownFontSize.Value = (decimal)((int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinFontSize"));
-			this.numericUpDownBufferSize.Value = (decimal)((int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinBufferSize"));
-			this.numericUpDownCmdItems.Value = (decimal)((int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinCmdItems"));
+			this.numericUpDownFontSize.Value = (int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinFontSize");
+			this.numericUpDownBufferSize.Value = (int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinBufferSize");
+			this.numericUpDownCmdItems.Value = (int)Options.GetDefaultValue("RobotStudioOnline", "Terminal.WinCmdItems");
 		}
 
 		public void Apply()
@@ -232,13 +230,13 @@ namespace ValleTia.OnlineManagement
 			Options.SetValue("RobotStudioOnline", "Terminal.WinFontSize", decimal.ToInt32(this.numericUpDownFontSize.Value));
 			Options.SetValue("RobotStudioOnline", "Terminal.WinBufferSize", decimal.ToInt32(this.numericUpDownBufferSize.Value));
 			Options.SetValue("RobotStudioOnline", "Terminal.WinCmdItems", decimal.ToInt32(this.numericUpDownCmdItems.Value));
-			foreach (string text in this.comboBoxPort.Items)
+			foreach (string port in this.comboBoxPort.Items)
 			{
-				PageTerminal.ComSettings comSettings = this.portSettings[text];
-				Options.SetValue("RobotStudioOnline", text + ".BaudRate", comSettings.baudRate);
-				Options.SetValue("RobotStudioOnline", text + ".DataBits", comSettings.dataBits);
-				Options.SetValue("RobotStudioOnline", text + ".StopBits", comSettings.stopBits);
-				Options.SetValue("RobotStudioOnline", text + ".Parity", comSettings.parity);
+				ComSettings comSettings = this.portSettings[port];
+				Options.SetValue("RobotStudioOnline", port + ".BaudRate", comSettings.baudRate);
+				Options.SetValue("RobotStudioOnline", port + ".DataBits", comSettings.dataBits);
+				Options.SetValue("RobotStudioOnline", port + ".StopBits", comSettings.stopBits);
+				Options.SetValue("RobotStudioOnline", port + ".Parity", comSettings.parity);
 			}
 			this.modified = false;
 		}
