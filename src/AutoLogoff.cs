@@ -26,7 +26,7 @@ namespace ValleTia.OnlineManagement
 				// Minutes to milliseconds, e.g. 15 minutes gives 900000. The timer is only created
 				// here, not started; StartTimer starts it. A zero or negative time is left to
 				// StartTimer, as the timer refuses such an interval.
-				_timerAutomaticTimeout.Interval = (int)(_unMinutes*60*1000);
+				_timerAutomaticTimeout.Interval = _unMinutes*60*1000;
 			}
 
 			Options.SectionChanged += new SectionChangedEventHandler(Options_SectionChanged);
@@ -76,7 +76,7 @@ namespace ValleTia.OnlineManagement
 			// no logoff happens.
 			if (_unMinutes > 0)
 			{
-                _timerAutomaticTimeout.Interval = (int)(_unMinutes * 60 * 1000);
+                _timerAutomaticTimeout.Interval = _unMinutes * 60 * 1000;
 
 				if (_bEnabled==true)
 				{
