@@ -43,8 +43,6 @@ namespace ValleTia.OnlineManagement.Clipboard {
 
 			var targetTask = (ControllerObjectReference)pasteTarget;
 
-			var copy = pasteInfo.Copy;
-
 			foreach (var objectData in objectsToPaste) {
 				var m = (ControllerObjectReference)objectData.Object;
 				var relativeUrl = (RapidUrl)m.RelativeUrl;
