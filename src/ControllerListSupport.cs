@@ -33,10 +33,10 @@ namespace ValleTia.OnlineManagement
 
                 // Station controllers are left out, so only systems added to the controller list
                 // are written, each by system id.
-                foreach (var refe in ControllerManager.ControllerReferences.Where(c => !c.IsStationController))
+                foreach (var controller in ControllerManager.ControllerReferences.Where(c => !c.IsStationController))
                 {
                     writer.WriteStartElement(prefix, "Controller", ns);
-                    writer.WriteAttributeString("systemId", refe.SystemIdString);
+                    writer.WriteAttributeString("systemId", controller.SystemIdString);
                     writer.WriteEndElement();
                 }
 

@@ -481,12 +481,12 @@ namespace ValleTia.OnlineManagement
         }
 
 
-        private string OpenGetPathDialog(string initalPath)
+        private string OpenGetPathDialog(string initialPath)
         {
             ValleTia.GUISupport.ShellFolderBrowser dlg = new ValleTia.GUISupport.ShellFolderBrowser();
-            if (!string.IsNullOrWhiteSpace(initalPath))
+            if (!string.IsNullOrWhiteSpace(initialPath))
             {
-                dlg.SelectedPath = initalPath;
+                dlg.SelectedPath = initialPath;
             }
 
             if (dlg.ShowDialog(this) == DialogResult.OK)
